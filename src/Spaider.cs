@@ -1,0 +1,52 @@
+using UnityEngine;
+
+public class Spaider : Enemy
+{
+    /// <summary>
+    /// First trap comes after 10 wandering turns, later ones every 5.
+    /// </summary>
+    int trapCount = 10;
+    Vector3 rPos = Vector3.zero;
+    bool flag = true;
+
+    public override bool ActorUpdate()
+    {
+        if (!base.ActorUpdate())
+        {
+            return false;
+        }
+        if (DistCalculation() <= traceDist)
+        {
+            Vector3 dir = DirCalculation(GameManager.instance.GetPlayer().pos);
+            flag = true;
+            Move(dir);
+        }
+        else
+        {
+            // Counts only while wandering; the trap is placed on the cell behind the last move.
+            trapCount--;
+            if (trapCount == 0)
+            {
+                trapCount = 5;
+                ((EquipItem)dropItem).Use(pos - prevInput);
+            }
+            if (flag)
+            {
+                rPos = GameManager.instance.Level.GetRandomPos();
+                flag = false;
+            }
+            Vector3 dir = DirCalculation(rPos);
+            // A stalled step gives the turn back to the trap count.
+            if (dir == Vector3.zero)
+                trapCount++;
+            // Picks a new wander target after reaching it or when no step is found.
+            if (dir + pos == rPos || dir == Vector3.zero)
+            {
+                flag = true;
+            }
+            Move(dir);
+        }
+        AnimPlay();
+        return true;
+    }
+}
