@@ -41,11 +41,12 @@ public static class Host
     }
 
     /// <summary>
-    /// True while the game waits for the player's key.
+    /// True while the game waits for the player's key; a slipping player moves on without one.
     /// </summary>
     public static bool Awaited()
     {
-        return GameManager.instance != null && GameManager.instance.GetState() == GameManager.State.pInputWaiting;
+        return GameManager.instance != null && GameManager.instance.GetState() == GameManager.State.pInputWaiting
+            && GameManager.instance.GetPlayer().state != Unit.State.Slip;
     }
 
     /// <summary>

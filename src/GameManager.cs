@@ -345,11 +345,11 @@ public class GameManager : MonoBehaviour
         }
         enemyList.Clear();
         {
-            // Range(1, max) spawns nothing when max is 1 or less, so rank D enemies appear only
-            // from floor 10; the cap of 6 allows up to 5.
+            // Range(1, 0) spawns nothing and Range(1, 1) spawns one, so rank D enemies appear
+            // from floor 5; the cap of 6 allows up to 5.
             if (floor >= 2)
                 SpawnEnemy(1, floor / 5 < 6 ? floor / 5 : 6, false);
-            // Random-rank enemies likewise need floor 10 or more, and at most 2 spawn.
+            // Random-rank enemies likewise appear from floor 5, and at most 2 spawn.
             if (floor > 3)
                 SpawnEnemy(1, floor / 5 < 3 ? floor / 5 : 3, true);
         }

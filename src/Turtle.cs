@@ -9,7 +9,7 @@ public class Turtle : Enemy
     SpriteRenderer render;
     Vector3 rPos = Vector3.zero;
     /// <summary>
-    /// Starts hidden; the roll is overwritten because Hide sets actionCount to 3.
+    /// Starts hidden; the roll replaces the 3 that Hide sets, so the first hiding lasts 1 to 4 turns.
     /// </summary>
     public override void Init()
     {

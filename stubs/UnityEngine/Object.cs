@@ -18,8 +18,17 @@ namespace UnityEngine
 
     public class Object
     {
-        public string name;
+        string objectName;
         internal bool destroyed;
+
+        /// <summary>
+        /// A component goes by its game object's name.
+        /// </summary>
+        public string name
+        {
+            get => this is Component c ? c.gameObject.name : objectName;
+            set => objectName = value;
+        }
 
         /// <summary>
         /// A destroyed object compares equal to null, as the game's null checks expect.
