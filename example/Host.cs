@@ -78,25 +78,22 @@ public static class Host
     }
 
     /// <summary>
-    /// A key, or a button of the scene that is shown; false when the command is unknown here.
+    /// A key, or a button of the scene that is shown.
     /// </summary>
-    public static bool Command(string command)
+    public static void Command(string command)
     {
-        if (keys.TryGetValue(command, out var key))
+        if (keys.TryGetValue(command, out var key) && GameManager.instance != null)
         {
-            if (GameManager.instance == null)
-                return false;
             Press(key);
-            return true;
+            return;
         }
         if (!Click(command))
         {
             Console.WriteLine("unknown command: " + command);
-            return false;
+            return;
         }
         Engine.Frame();
         RunUntilAwaited();
-        return true;
     }
 
     static bool Click(string button)
