@@ -48,7 +48,10 @@ namespace UnityEngine
                 }
             }
             foreach (var b in Live())
-                Send(b, "Update");
+            {
+                if (b.started)
+                    Send(b, "Update");
+            }
             foreach (var co in coroutines.ToArray())
             {
                 if (co.frame == Time.frameCount)
@@ -72,7 +75,10 @@ namespace UnityEngine
                     Send(i.owner, i.method);
             }
             foreach (var b in Live())
-                Send(b, "LateUpdate");
+            {
+                if (b.started)
+                    Send(b, "LateUpdate");
+            }
             Input.EndFrame();
             DestroyPending();
             SceneManager.LoadPending();

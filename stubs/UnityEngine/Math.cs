@@ -54,10 +54,6 @@ namespace UnityEngine
         {
             return HashCode.Combine(x, y, z);
         }
-        public override string ToString()
-        {
-            return string.Format("({0}, {1}, {2})", x, y, z);
-        }
 
         /// <summary>
         /// t is clamped to 0..1.

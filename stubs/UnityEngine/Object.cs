@@ -54,10 +54,6 @@ namespace UnityEngine
             return RuntimeHelpers.GetHashCode(this);
         }
 
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return Clone(original, null, null);
-        }
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             return Clone(original, null, parent);
