@@ -65,6 +65,15 @@ public static class Host
     /// </summary>
     public static void Press(KeyCode key)
     {
+        Hold(key);
+        RunUntilAwaited();
+    }
+
+    /// <summary>
+    /// Waits for the player's input and 0.3 s more, then holds the key for one frame.
+    /// </summary>
+    public static void Hold(KeyCode key)
+    {
         RunUntilAwaited();
         float since = Time.time;
         while (Awaited() && Time.time - since <= 0.3f)
@@ -74,7 +83,6 @@ public static class Host
         Input.Press(key);
         Engine.Frame();
         Input.Release(key);
-        RunUntilAwaited();
     }
 
     /// <summary>

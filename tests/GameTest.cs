@@ -79,11 +79,7 @@ public abstract class GameTest
     /// </summary>
     protected static void PressUntil(KeyCode key, Func<bool> until)
     {
-        Host.RunUntilAwaited();
-        Frames(19);
-        Input.Press(key);
-        Engine.Frame();
-        Input.Release(key);
+        Host.Hold(key);
         for (int i = 0; i < 600 && !until(); i++)
             Engine.Frame();
     }
