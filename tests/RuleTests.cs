@@ -50,18 +50,18 @@ public class RuleTests : GameTest
         Assert.InRange(counts[3], 1700, 2300);
         Assert.InRange(rare, 5600, 6400);
 
-        var crown = Scenes.Prefabs["Crown"].GetComponent<UseItem>();
+        var crown = Scenes.Prefabs["Crown"].GetComponent<UseItem>().Value;
+        var bread = Scenes.Prefabs["Bread"].GetComponent<UseItem>().Value;
         var attacks = new HashSet<int>();
-        var scores = new List<int>();
+        var hungers = new List<int>();
         for (int i = 0; i < 3000; i++)
         {
-            var value = crown.Value;
-            attacks.Add(value.status.Attack);
-            scores.Add(value.data.Score);
+            attacks.Add(crown.status.Attack);
+            hungers.Add(bread.data.Hungry);
         }
         Assert.Equal(new HashSet<int> { 1, 2, 3 }, attacks);
-        Assert.Equal(500, scores.Min());
-        Assert.Equal(1000, scores.Max());
+        Assert.Equal(20, hungers.Min());
+        Assert.Equal(30, hungers.Max());
     }
 
     [Fact]
