@@ -131,6 +131,8 @@ public class UIManager : MonoBehaviour
     {
         SoundManager.instance.Play("Click");
 
+        LevelGenerator.LEVEL_HEIGHT = 16;
+        LevelGenerator.LEVEL_WIDTH = 16;
         SceneManager.LoadScene(0);
     }
 }

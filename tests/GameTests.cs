@@ -301,9 +301,16 @@ public class GameTests : GameTest
         Assert.Equal("B1", UI.txt_floor.text);
         Assert.Equal(16, Game.Level.Buffer.GetLength(0));
         Assert.Equal(16, Game.Level.Buffer.GetLength(1));
+        Game.NextFloor();
+        Host.RunUntilAwaited();
+        Assert.Equal(18, Game.Level.Buffer.GetLength(0));
         Host.Command("title");
         Assert.Equal("Title", SceneManager.GetActiveScene().name);
         Assert.NotNull(Object.FindObjectOfType<TitleFunc>());
+        Host.Command("start");
+        Assert.Equal("B1", UI.txt_floor.text);
+        Assert.Equal(16, Game.Level.Buffer.GetLength(0));
+        Assert.Equal(16, Game.Level.Buffer.GetLength(1));
     }
 
     [Fact]
