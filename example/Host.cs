@@ -54,7 +54,15 @@ public static class Host
     /// </summary>
     public static void RunUntilAwaited()
     {
-        for (int i = 0; i < MAX_FRAMES && !Awaited() && !Application.QuitRequested; i++)
+        RunUntil(Awaited);
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds, the program quits, or 10 s have passed.
+    /// </summary>
+    public static void RunUntil(Func<bool> until)
+    {
+        for (int i = 0; i < MAX_FRAMES && !until() && !Application.QuitRequested; i++)
         {
             Engine.Frame();
         }

@@ -80,8 +80,7 @@ public abstract class GameTest
     protected static void PressUntil(KeyCode key, Func<bool> until)
     {
         Host.Hold(key);
-        for (int i = 0; i < 600 && !until(); i++)
-            Engine.Frame();
+        Host.RunUntil(until);
     }
 
     protected static int Count(CellType type)
