@@ -68,6 +68,7 @@ public class RuleTests : GameTest
     public void GeneratedFloorsHaveNoDeadEndAndAreConnected()
     {
         var level = Game.Level;
+        var dirs = new[] { Vector2Int.up, Vector2Int.down, Vector2Int.left, Vector2Int.right };
         for (int n = 0; n < 30; n++)
         {
             level.GeneratorLevel();
@@ -80,7 +81,7 @@ public class RuleTests : GameTest
                         continue;
                     open.Add(new Vector2Int(x, y));
                     int walls = 0;
-                    foreach (var d in new[] { Vector2Int.up, Vector2Int.down, Vector2Int.left, Vector2Int.right })
+                    foreach (var d in dirs)
                     {
                         var next = new Vector2Int(x, y) + d;
                         if (next.x < 0 || next.x >= 16 || next.y < 0 || next.y >= 16 || level.Buffer[next.y, next.x] == CellType.Wall)
@@ -94,7 +95,7 @@ public class RuleTests : GameTest
             while (queue.Count > 0)
             {
                 var c = queue.Dequeue();
-                foreach (var d in new[] { Vector2Int.up, Vector2Int.down, Vector2Int.left, Vector2Int.right })
+                foreach (var d in dirs)
                 {
                     var next = c + d;
                     if (level.Buffer[next.y, next.x] != CellType.Wall && reached.Add((next.x, next.y)))
