@@ -131,11 +131,14 @@ public class Enemy : Unit
     }
 
     /// <summary>
-    /// Drops the item at the enemy's cell half the time, after the enemy is removed.
+    /// Drops the item at the enemy's cell half the time, after the enemy is removed. An enemy
+    /// killed while slipping never bumps, so its turn lock ends here.
     /// </summary>
     public void OnDie()
     {
         GameManager.instance.AddScore(GetScore());
+        if (state == State.Slip)
+            GameManager.instance.SetTurnLock(false, this);
         Delete();
         if(Random.Range(0,2) == 0)
             GameManager.instance.PutItem(dropItem, pos);

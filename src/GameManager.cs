@@ -68,8 +68,8 @@ public class GameManager : MonoBehaviour
     Actor lockActor;
 
     /// <summary>
-    /// When true, Preparing stops advancing the turn, which freezes play during floor fades, the
-    /// menu and end panels.
+    /// When true, Preparing stops advancing the turn, which freezes play during floor fades and
+    /// end panels; the open menu freezes it too.
     /// </summary>
     bool preparing;
     bool turnLock;
@@ -119,9 +119,9 @@ public class GameManager : MonoBehaviour
         switch (state)
         {
             case State.Preparing:
-                // Only advance while not paused; a locked turn repeats the same phase instead of
-                // moving on.
-                if (!preparing)
+                // Only advance while not paused and while the menu is closed; a locked turn repeats
+                // the same phase instead of moving on.
+                if (!preparing && !UI.menu.activeSelf)
                 {
                     if (!turnLock)
                         turn = (turn + 1) % 3;
@@ -328,7 +328,7 @@ public class GameManager : MonoBehaviour
         itemList.Clear();
         {
             // Random.Range with ints excludes the max, so floor 1 spawns 1 normal item and deeper
-            // floors up to 4 to 14.
+            // floors up to 5 to 14.
             int n = 1 + Floor / 2;
 
             SpawnItem(n > 5 ? 5 : n, 2 + Floor / 2 > 15 ? 15 : 2 + Floor / 2, false);
@@ -516,8 +516,10 @@ public class GameManager : MonoBehaviour
     }
     void OnMenu()
     {
-        // Toggles the pause; Escape opens and closes the menu with the same call.
-        preparing = !preparing;
+        // Escape opens and closes the menu with the same call, and play waits while it is open.
+        // A player's turn still waiting for input is taken again on resume, as in NextFloor.
+        if (state == State.pInputWaiting && !turnLock)
+            turn = 2;
 
         SetState(State.Preparing);
         UI.Btn_Menu();

@@ -462,7 +462,7 @@ public class LevelGenerator : MonoBehaviour
 
         // 最小値に満たなかったら前の面積に戻す
         if (AreaList[idx].width < Area.AREA_SIZE_MIN || AreaList[idx].height < Area.AREA_SIZE_MIN ||
-            area.width < Area.AREA_SIZE_MIN || area.width < Area.AREA_SIZE_MIN)
+            area.width < Area.AREA_SIZE_MIN || area.height < Area.AREA_SIZE_MIN)
         {
             // A rejected split leaves the area whole and ends recursion on it, and the other axis
             // is not tried. On a 16x16 map with minimum 8, the first split always succeeds. Each

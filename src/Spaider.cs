@@ -23,12 +23,14 @@ public class Spaider : Enemy
         }
         else
         {
-            // Counts only while wandering; the trap is placed on the cell behind the last move.
+            // Counts only while wandering; the trap is placed on the cell behind the last move,
+            // when that cell is free.
             trapCount--;
             if (trapCount == 0)
             {
                 trapCount = 5;
-                ((EquipItem)dropItem).Use(pos - prevInput);
+                if (GameManager.instance.Level.CheckBuffer(pos - prevInput, CellType.None))
+                    ((EquipItem)dropItem).Use(pos - prevInput);
             }
             if (flag)
             {

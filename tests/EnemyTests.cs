@@ -104,6 +104,15 @@ public class EnemyTests : GameTest
         }
         Assert.Equal(new[] { 10, 15 }, laid);
         Assert.DoesNotContain("FootStep1", Said());
+
+        spaider.Damaged(new Status(0, 0, 100));
+        room.room = new Room(new Vector2Int(3, 12), 1, 1);
+        Item("Bread", 2, 12);
+        var stuck = Enemy<Spaider>("Spaider", 1, 12);
+        for (int turn = 1; turn <= 10; turn++)
+            Wait();
+        Assert.Equal(Cell(1, 12), stuck.pos);
+        Assert.Equal(CellType.Wall, Game.Level.GetType(Cell(0, 12)));
     }
 
     [Fact]

@@ -178,6 +178,29 @@ public class GameTests : GameTest
     }
 
     [Fact]
+    public void SlipLockEndsWhenTheSlipperDiesOrIsStunnedByAWeb()
+    {
+        Arena();
+        Place(Player, 1, 5);
+        var spaider = Enemy<Spaider>("Spaider", 4, 5);
+        spaider.GetStatus().Hp = 10;
+        Item("SlimeTrap", 3, 5);
+        Item("WormTrap", 2, 5);
+        Host.Press(KeyCode.LeftArrow);
+        Assert.False(spaider.gameObject.activeSelf);
+        Assert.True(Host.Awaited());
+
+        Place(Player, 5, 8);
+        Item("SlimeTrap", 6, 8);
+        Item("SpaiderTrap", 8, 8);
+        Host.Press(KeyCode.RightArrow);
+        Assert.Equal(Cell(8, 8), Player.pos);
+        Assert.Equal(Unit.State.Stun, Player.state);
+        PressUntil(KeyCode.RightArrow, () => Game.GetState() == GameManager.State.eInputWating);
+        Assert.Equal(GameManager.State.eInputWating, Game.GetState());
+    }
+
+    [Fact]
     public void WebStunsWormTrapHurtsShellFliesIntoAUnit()
     {
         Arena();
@@ -281,6 +304,9 @@ public class GameTests : GameTest
     [Fact]
     public void MenuPausesAndItsButtonsWork()
     {
+        Arena();
+        Place(Player, 5, 5);
+        var spaider = Enemy<Spaider>("Spaider", 12, 12);
         Host.Press(KeyCode.Escape);
         Assert.True(UI.menu.activeSelf);
         Frames(60);
@@ -288,15 +314,29 @@ public class GameTests : GameTest
         Host.Press(KeyCode.Escape);
         Assert.False(UI.menu.activeSelf);
         Assert.True(Host.Awaited());
+        Assert.Equal(Cell(12, 12), spaider.pos);
+        Host.Press(KeyCode.Escape);
+        Host.Command("menu");
+        Assert.False(UI.menu.activeSelf);
+        Assert.True(Host.Awaited());
         Host.Command("description");
         Assert.True(UI.description.activeSelf);
         Host.Command("description");
         Assert.False(UI.description.activeSelf);
-        Host.Command("menu");
-        Assert.True(UI.menu.activeSelf);
 
         Game.NextFloor();
-        Host.RunUntilAwaited();
+        Host.RunUntil(() => UI.curtain.color.a > 0.5f);
+        Input.Press(KeyCode.Escape);
+        Engine.Frame();
+        Input.Release(KeyCode.Escape);
+        Host.RunUntil(() => UI.curtain.color.a == 0);
+        Frames(10);
+        Assert.Equal("B2", UI.txt_floor.text);
+        Assert.False(Host.Awaited());
+        Host.Press(KeyCode.Escape);
+        Assert.True(Host.Awaited());
+        Host.Command("menu");
+        Assert.True(UI.menu.activeSelf);
         Host.Command("restart");
         Assert.Equal("B1", UI.txt_floor.text);
         Assert.Equal(16, Game.Level.Buffer.GetLength(0));
