@@ -435,9 +435,8 @@ public class LevelGenerator : MonoBehaviour
         AreaList[idx].height /= 2;
 
         // 新しいエリアの横幅と縦幅
-        int right = preW - AreaList[idx].width;
-        // right ends up as the new area's width and left as its height.
-        int left = preH - AreaList[idx].height;
+        int newW = preW - AreaList[idx].width;
+        int newH = preH - AreaList[idx].height;
 
         var newPos = Vector2Int.zero;
 
@@ -446,19 +445,19 @@ public class LevelGenerator : MonoBehaviour
         {
             // Split across x: a 16x16 area at (0,0) keeps 8x16 and adds 8x16 at (8,0).
             newPos.Set(AreaList[idx].pos.x + AreaList[idx].width, AreaList[idx].pos.y);
-            left = preH;
+            newH = preH;
             AreaList[idx].height = preH;
         }
         else
         {
             // Split across y: the new area sits on top with the full width.
             newPos.Set(AreaList[idx].pos.x, AreaList[idx].pos.y + AreaList[idx].height);
-            right = preW;
+            newW = preW;
             AreaList[idx].width = preW;
         }
 
         // num equals the index the area gets when it is added below; a rejected split discards it.
-        Area area = new Area(newPos, right, left, AreaList.Count);
+        Area area = new Area(newPos, newW, newH, AreaList.Count);
 
         // 最小値に満たなかったら前の面積に戻す
         if (AreaList[idx].width < Area.AREA_SIZE_MIN || AreaList[idx].height < Area.AREA_SIZE_MIN ||
