@@ -7,7 +7,7 @@ public class Spaider : Enemy
     /// </summary>
     int trapCount = 10;
     Vector3 rPos = Vector3.zero;
-    bool flag = true;
+    bool needNewPos = true;
 
     public override bool ActorUpdate()
     {
@@ -18,7 +18,7 @@ public class Spaider : Enemy
         if (DistCalculation() <= traceDist)
         {
             Vector3 dir = DirCalculation(GameManager.instance.GetPlayer().pos);
-            flag = true;
+            needNewPos = true;
             Move(dir);
         }
         else
@@ -32,10 +32,10 @@ public class Spaider : Enemy
                 if (GameManager.instance.Level.CheckBuffer(pos - prevInput, CellType.None))
                     ((EquipItem)dropItem).Use(pos - prevInput);
             }
-            if (flag)
+            if (needNewPos)
             {
                 rPos = GameManager.instance.Level.GetRandomPos();
-                flag = false;
+                needNewPos = false;
             }
             Vector3 dir = DirCalculation(rPos);
             // A stalled step gives the turn back to the trap count.
@@ -44,7 +44,7 @@ public class Spaider : Enemy
             // Picks a new wander target after reaching it or when no step is found.
             if (dir + pos == rPos || dir == Vector3.zero)
             {
-                flag = true;
+                needNewPos = true;
             }
             Move(dir);
         }

@@ -3,7 +3,7 @@ using UnityEngine;
 public class Turtle : Enemy
 {
     bool isHide = false;
-    bool flag = false;
+    bool needNewPos = false;
     int actionCount = 0;
     int attackCount = 0;
     SpriteRenderer render;
@@ -56,19 +56,19 @@ public class Turtle : Enemy
             {
                 Vector3 dir = DirCalculation(GameManager.instance.GetPlayer().pos);
                 Move(dir);
-                flag = true;
+                needNewPos = true;
             }
             else
             {
-                if (flag)
+                if (needNewPos)
                 {
                     rPos = GameManager.instance.Level.GetRandomPos();
-                    flag = false;
+                    needNewPos = false;
                 }
                 Vector3 dir = DirCalculation(rPos);
                 if (dir + pos == rPos || dir == Vector3.zero)
                 {
-                    flag = true;
+                    needNewPos = true;
                 }
                 Move(dir);
             }
