@@ -61,7 +61,7 @@ public class MoveCommand : Command
                         // Stepping onto a trap triggers it, removes it, then moves onto its cell.
                         Actor other = GameManager.instance.Level.FindActorByPos(endVec);
                         owner.Hit(other);
-                        ((Item)other).Delete();
+                        other.Delete();
                         Walk();
                     }
                     break;

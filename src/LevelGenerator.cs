@@ -212,8 +212,7 @@ public class LevelGenerator : MonoBehaviour
     {
         // Compares against the truncated position; List.Find gives the default value when no actor
         // matches.
-        var result = actorList.Find(a => a.pos == GetPos(pos));
-        return result;
+        return actorList.Find(a => a.pos == GetPos(pos));
     }
     /// <summary>
     /// アクターを削除する

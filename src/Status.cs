@@ -27,12 +27,7 @@ public class Status
     {
         get
         {
-            bool b = false;
-            if (hp <= 0)
-            {
-                b = true;
-            }
-            return b;
+            return hp <= 0;
         }
     }
 
