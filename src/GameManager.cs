@@ -126,11 +126,11 @@ public class GameManager : MonoBehaviour
                     if (!turnLock)
                         turn = (turn + 1) % 3;
 
-                    if (turn == 0)
+                    if (turn == (int)Turn.Player)
                         SetState(State.pInputWaiting);
-                    else if (turn == 1)
+                    else if (turn == (int)Turn.Item)
                         SetState(State.iInputWating);
-                    else if (turn == 2)
+                    else if (turn == (int)Turn.Enemy)
                         SetState(State.eInputWating);
                 }
                 break;
@@ -175,7 +175,7 @@ public class GameManager : MonoBehaviour
         preparing = true;
         // Set to the enemy turn so the next increment wraps to 0 and the player moves first on the
         // new floor.
-        turn = 2;
+        turn = (int)Turn.Enemy;
 
         AddScore(1000);
         SetState(State.Preparing);
@@ -380,8 +380,8 @@ public class GameManager : MonoBehaviour
                 go = GetEnemy(Enemy.eRank.D);
 
             var pos = Level.GetRandomPos();
-            var E = Instantiate(go, pos, Quaternion.identity).GetComponent<Enemy>();
-            PutEnemy(E, pos);
+            var enemy = Instantiate(go, pos, Quaternion.identity).GetComponent<Enemy>();
+            PutEnemy(enemy, pos);
         }
     }
 
@@ -519,7 +519,7 @@ public class GameManager : MonoBehaviour
         // Escape opens and closes the menu with the same call, and play waits while it is open.
         // A player's turn still waiting for input is taken again on resume, as in NextFloor.
         if (state == State.pInputWaiting && !turnLock)
-            turn = 2;
+            turn = (int)Turn.Enemy;
 
         SetState(State.Preparing);
         UI.Btn_Menu();
