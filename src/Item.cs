@@ -62,17 +62,17 @@ public class Item : Actor
     /// </summary>
     public static bool GetProbabilityOnRating(ItemRating rating)
     {
-        ItemRating ratingInpute = ItemRating.Normal;
+        ItemRating randomRating = ItemRating.Normal;
         int randomValue = Random.Range(0, 100);
         if (randomValue < 40)
-            ratingInpute = ItemRating.Normal;
+            randomRating = ItemRating.Normal;
         else if (randomValue < 70)
-            ratingInpute = ItemRating.Rare;
+            randomRating = ItemRating.Rare;
         else if (randomValue < 90)
-            ratingInpute = ItemRating.Epic;
+            randomRating = ItemRating.Epic;
         else if (randomValue < 100)
-            ratingInpute =  ItemRating.Unique;
+            randomRating =  ItemRating.Unique;
 
-        return ratingInpute == rating;
+        return randomRating == rating;
     }
 }
